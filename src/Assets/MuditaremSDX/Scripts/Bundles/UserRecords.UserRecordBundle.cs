@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UserRecordBundle : SaveBundle<UserRecord>
+{
+    public UserRecordBundle()
+    {
+    }
+}

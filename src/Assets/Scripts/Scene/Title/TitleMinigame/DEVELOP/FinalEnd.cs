@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class FinalEnd : MonoBehaviour
+{
+	public void OnGoTitle()
+	{
+		SceneManager.LoadScene("Title");
+	}
+}

@@ -1,0 +1,5 @@
+public enum TOP_MENU
+{
+    File,
+    Edit
+}
