@@ -167,7 +167,7 @@ public class ResultManager : MonoBehaviour
         };
         Destroy(talker.gameObject);
 
-        if(BundlePackage.storyBundle.value.storyLevel < 15 && BundlePackage.storyBundle.value.difficult < DIFFICULT.EXTRA)
+        if(BundlePackage.storyBundle.value.storyLevel < 15 && BundlePackage.storyBundle.value.difficult < STORY_DIFFICULT.Hell)
         {
             CardSelector.pickCount = 1;
 

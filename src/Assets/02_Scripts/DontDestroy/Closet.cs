@@ -11,8 +11,8 @@ public class Closet : IBundle
     public SE_HIT hitType;
     public SKIN_MEMBER skinType;
 
-    SE_HIT equipHitType;
-    SKIN_MEMBER equipSkinType;
+    [SerializeField] SE_HIT equipHitType;
+    [SerializeField] SKIN_MEMBER equipSkinType;
 
     // 레벨 랜덤 Min
     public int randomLevelMin;

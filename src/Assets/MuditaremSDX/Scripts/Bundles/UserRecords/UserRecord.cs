@@ -143,6 +143,7 @@ public class UserRecord : IBundle
         this.storyClearCount = 0;
         this.playTime = 0;
         this.playedRandomList = new List<string>();
+        this.playedHiddenList = new List<string>();
         this.lastSelected = new LastSelectedMusic();
     }
 

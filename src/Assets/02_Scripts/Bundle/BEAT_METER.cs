@@ -1,0 +1,4 @@
+public enum BEAT_METER
+{
+    BEAT4,
+}

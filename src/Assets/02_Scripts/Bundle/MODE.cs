@@ -1,0 +1,9 @@
+public enum MODE
+{
+    None = -1,
+    Messi,
+    Angel,
+    Wakgood,
+    Minsu,
+    Count,
+}

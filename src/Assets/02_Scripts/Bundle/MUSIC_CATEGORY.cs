@@ -1,0 +1,12 @@
+public enum MUSIC_CATEGORY
+{
+    None,
+    ISEDOL,
+    INE,
+    JINGBURGER,
+    LILPA,
+    JURURU,
+    GOSEGU,
+    VIICHAN,
+    WAKGOOD,
+}

@@ -1,0 +1,5 @@
+public enum NOTE
+{
+    Single,
+    Long,
+}

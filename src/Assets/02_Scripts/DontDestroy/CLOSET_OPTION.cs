@@ -1,0 +1,9 @@
+public enum CLOSET_OPTION
+{
+    MODE,
+    PATTERN,
+    RATE,
+    CIRCLE_NOTE,
+    HIT,
+    SKIN,
+}

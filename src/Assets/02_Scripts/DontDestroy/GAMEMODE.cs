@@ -1,0 +1,8 @@
+public enum GAMEMODE
+{
+    OFF,
+    PLUS,
+    AUTO,
+    Count,
+    MINUS,
+}

@@ -1,0 +1,4 @@
+public interface IBundle
+{
+    void RegestedEvent(System.Action onSave, System.Action onLoad);
+}

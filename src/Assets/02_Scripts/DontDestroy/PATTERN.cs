@@ -1,0 +1,7 @@
+public enum PATTERN
+{
+    OFF,
+    MIRROR,
+    RANDOM,
+    Count,
+}

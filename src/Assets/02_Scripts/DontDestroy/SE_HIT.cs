@@ -1,0 +1,6 @@
+public enum SE_HIT
+{
+    SNARE,
+    CLAP,
+    HIHAT,
+}

@@ -1,0 +1,6 @@
+public enum MUSIC_STATE
+{
+    None,
+    Clear,
+    Fail,
+}

@@ -1,0 +1,7 @@
+public enum STORY_DIFFICULT
+{
+    Easy,
+    Normal,
+    Hard,
+    Hell,
+}

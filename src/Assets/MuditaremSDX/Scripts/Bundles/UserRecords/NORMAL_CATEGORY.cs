@@ -1,0 +1,4 @@
+public enum NORMAL_CATEGORY
+{
+    All,
+}

@@ -1,0 +1,19 @@
+using TMPro;
+
+public class ComboUI : Singleton<ComboUI>
+{
+    [UnityEngine.SerializeField]
+    private TMP_Text comboText;
+    [UnityEngine.SerializeField]
+    private TMP_Text rateText;
+
+    public void OnCombo(int combo)
+    {
+        comboText.text = combo.ToString();
+    }
+
+    public void OnRate(float rate)
+    {
+        rateText.text = rate.ToString("F2") + "%";
+    }
+}

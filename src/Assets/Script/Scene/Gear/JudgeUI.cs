@@ -1,0 +1,12 @@
+using TMPro;
+
+public class JudgeUI : Singleton<JudgeUI>
+{
+    [UnityEngine.SerializeField]
+    private TMP_Text judgeText;
+
+    public void OnJudge(Judgement.JUDGE judge)
+    {
+        judgeText.text = judge.ToString();
+    }
+}

@@ -1,0 +1,5 @@
+// PLACEHOLDER: to be written
+public class EditMusicInfo : Singleton<EditMusicInfo>
+{
+    public void Show(bool isNew, EditMusicBundle bundle, System.Action<bool> onConfirm) { }
+}

@@ -1,0 +1,6 @@
+public enum NUMSIGN
+{
+    Plus,
+    Minus,
+    Equal,
+}

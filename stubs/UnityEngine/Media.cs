@@ -1,0 +1,99 @@
+// Stand-in for the Unity engine: camera, sprites, text assets, audio, animation and effects. It draws
+// nothing and sounds nothing; a playing AudioSource moves timeSamples on with time.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public static Camera main => FindObjectOfType<Camera>();
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+    }
+
+    public class Sprite : Object { }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public int frequency { get; private set; }
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public float length => (float)samples / frequency;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+        }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        double position;
+
+        public int timeSamples { get { return (int)position; } set { position = value; } }
+        public float time { get { return clip == null ? 0f : (float)(position / clip.frequency); } set { position = clip == null ? 0 : value * (double)clip.frequency; } }
+
+        public void Play() { isPlaying = clip != null; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; position = 0; }
+
+        internal void Advance(float deltaTime)
+        {
+            if (!isPlaying) return;
+            position += clip.frequency * (double)deltaTime;
+            if (position < clip.samples) return;
+            if (loop) position -= clip.samples;
+            else Stop();
+        }
+    }
+
+    public sealed class AnimationState
+    {
+        public float speed = 1f;
+    }
+
+    public class Animation : Behaviour
+    {
+        readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
+        public bool isPlaying { get; private set; }
+        public string playing { get; private set; }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!states.TryGetValue(name, out var state)) states[name] = state = new AnimationState();
+                return state;
+            }
+        }
+
+        public bool Play() { return Play(name); }
+        public bool Play(string animation) { playing = animation; return isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+    }
+}
