@@ -154,7 +154,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField)))
                         f.SetValue(to, Remap(f.GetValue(from), map));
-            ((Behaviour)to).enabled = ((Behaviour)from).enabled;
+            if (to is Behaviour behaviour) behaviour.enabled = ((Behaviour)from).enabled;
         }
 
         static object Remap(object value, Dictionary<object, object> map)
@@ -259,6 +259,12 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine, key and pending scene (a new run).</summary>
         public static void Reset()
         {
+            // the last run's scene objects compare == null (assets held in inactive roots stay usable)
+            foreach (var go in roots.Where(r => r.activeSelf).SelectMany(Tree).ToArray())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             roots.Clear();
             coroutines.Clear();
             held.Clear();

@@ -14,6 +14,8 @@ static class Play
     public static string NewData()
     {
         Engine.Reset();
+        foreach (var type in new[] { typeof(User), typeof(Setting) })
+            type.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         string shipped = Path.Combine(AppContext.BaseDirectory, "data", "Music");
         foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))

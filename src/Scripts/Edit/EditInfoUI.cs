@@ -1,6 +1,32 @@
-// PLACEHOLDER: to be written
+using UnityEngine;
+using TMPro;
+
+// 에디터 상단: 편집 중인 곡과 채보, 저장하지 않은 변경이 있으면 파일 이름에 * 표시
 public class EditInfoUI : Singleton<EditInfoUI>
 {
-    public void Setup(EditMusicBundle bundle) { }
-    public void OnChangedEditorTitle() { }
+    [SerializeField] private TMP_Text titleText;
+    [SerializeField] private TMP_Text infoText;
+
+    private EditMusicBundle bundle;
+
+    public void Setup(EditMusicBundle bundle)
+    {
+        this.bundle = bundle;
+
+        MusicSheet sheet = bundle.sheet;
+        infoText.text = $"{bundle.info.title} - {bundle.info.artist} (BPM {bundle.info.bpm})\n{sheet.mode} Lv.{sheet.level} / 제작자 {sheet.Maker} / 노트 {sheet.notes.Length}개";
+        OnChangedEditorTitle();
+    }
+
+    // 채보의 변경 여부가 바뀔 때마다 불립니다. (Setup 전에도)
+    public void OnChangedEditorTitle()
+    {
+        if (bundle == null)
+        {
+            return;
+        }
+
+        string fileName = string.IsNullOrEmpty(bundle.sheet.fileName) ? "새 채보" : bundle.sheet.fileName;
+        titleText.text = bundle.sheet.IsChange ? fileName + "*" : fileName;
+    }
 }
