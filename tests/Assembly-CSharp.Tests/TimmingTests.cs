@@ -66,7 +66,7 @@ public class TimmingTests
         Assert.Contains("다 되었으면 Enter", output.ToString());
         Play.Frames(2, KeyCode.Return);
         Play.Frames(2, KeyCode.Return);
-        Assert.Equal("Title", Scenes.current);
+        Play.Until(() => Scenes.current == "Title");
 
         Play.NewData();
         Application.persistentDataPath = Path.Combine(data, "save");

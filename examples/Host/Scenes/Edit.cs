@@ -15,8 +15,8 @@ static partial class Scenes
         var syncPivot = Make.Object("SyncPivot", root.transform).transform;
         var noteParent = Make.Object("Notes", syncPivot).transform;
         var bars = Enumerable.Range(0, 8).Select(i => (RectTransform)Make.Object($"BeatBar{i}", syncPivot).transform).ToArray();
-        Make.Add<EditGenerator>(root, ("musicAudio", Make.Audio("Music", canvas)), ("musicVideo", Make.Object("Video", canvas).AddComponent<VideoPlayer>()),
-            ("noteParent", noteParent), ("notePrefab", EditNote<Note>(noteParent)), ("longNotePrefab", EditNote<LongNote>(noteParent)),
+        Make.Add<EditGenerator>(root, ("musicAudio", Make.Audio("Music", canvas)), ("musicVideo", Make.Part<VideoPlayer>("Video", canvas)),
+            ("noteParent", noteParent), ("notePrefab", Make.Note<Note>(noteParent)), ("longNotePrefab", Make.Note<LongNote>(noteParent)),
             ("syncPivot", (RectTransform)syncPivot), ("heightOffset", -100f),
             ("beatManager", Make.Add<BeatBarManager>(Make.Object("BeatBars", root.transform), ("bars", bars), ("movePivot", root.transform))));
         Make.Add<Judgement>(Make.Object("Judgement", canvas), ("closetBundle", HostAssets.closet)).enabled = false;
@@ -30,11 +30,5 @@ static partial class Scenes
         var directoryPanel = Make.Object("DirectoryPanel", directory.transform, false);
         Make.Add<EditDirectory>(directory, ("panel", directoryPanel), ("titleText", Make.Text("Directory", directoryPanel.transform)),
             ("listText", Make.Text("Files", directoryPanel.transform)), ("nameText", Make.Text("FileName", directoryPanel.transform)));
-
-        static T EditNote<T>(Transform parent) where T : Note
-        {
-            var note = Make.Object(typeof(T).Name, parent, false);
-            return Make.Add<T>(note, ("noteImage", note.AddComponent<Image>()));
-        }
     }
 }

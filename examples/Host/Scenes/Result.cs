@@ -25,7 +25,7 @@ static partial class Scenes
     static ResultMusicInfo MusicInfo(Transform parent)
     {
         var info = Make.Object("MusicInfo", parent);
-        return Make.Add<ResultMusicInfo>(info, ("panel", info), ("albumImage", info.AddComponent<Image>()), ("equipMarkImage", ImageObject("EquipMark", info.transform)),
+        return Make.Add<ResultMusicInfo>(info, ("panel", info), ("albumImage", info.AddComponent<Image>()), ("equipMarkImage", Make.Part<Image>("EquipMark", info.transform)),
             ("titleText", Make.Text("Title", info.transform)), ("artistText", Make.Text("Artist", info.transform)),
             ("modePanels", Enumerable.Range(0, 8).Select(i => Make.Object($"Mode{i}", info.transform)).ToArray()));
     }
@@ -43,8 +43,8 @@ static partial class Scenes
             Make.Set(image, "upSprite", Make.Sprite($"RankUp{i}"));
             images.SetValue(image, i);
         }
-        return Make.Add<ResultRank>(rank, ("anim", rank.AddComponent<Animation>()), ("kageEffectAnim", Make.Object("KageEffect", rank.transform).AddComponent<Animation>()),
-            ("group", rank.AddComponent<CanvasGroup>()), ("rankUpImage", ImageObject("RankUp", rank.transform)), ("rankDownImage", ImageObject("RankDown", rank.transform)),
+        return Make.Add<ResultRank>(rank, ("anim", rank.AddComponent<Animation>()), ("kageEffectAnim", Make.Part<Animation>("KageEffect", rank.transform)),
+            ("group", rank.AddComponent<CanvasGroup>()), ("rankUpImage", Make.Part<Image>("RankUp", rank.transform)), ("rankDownImage", Make.Part<Image>("RankDown", rank.transform)),
             ("rankText", Make.Text("Rank", rank.transform)), ("rankImages", images));
     }
 
@@ -53,11 +53,6 @@ static partial class Scenes
         var panel = Make.Object(name + "Panel", parent);
         return Make.Add<ResultScore>(panel, ("panel", panel), ("scoreText", Make.Text(name, panel.transform)), ("increaseText", Make.Text(name + "Diff", panel.transform)),
             ("newText", Make.Add<NewMark>(Make.Object(name + "New", panel.transform, false)).gameObject));
-    }
-
-    static Image ImageObject(string name, Transform parent)
-    {
-        return Make.Object(name, parent).AddComponent<Image>();
     }
 
     /// <summary>The "NEW" mark, a fixed text that the scene shows by activating it: printed when it appears.</summary>

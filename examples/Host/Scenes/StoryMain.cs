@@ -9,7 +9,7 @@ static partial class Scenes
     {
         var root = Make.Object("StoryMain");
         var sprites = HostAssets.memberKeys.SelectMany(k => new[] { Make.Sprite($"f{k}01"), Make.Sprite($"f{k}02") }).ToArray();
-        var flower = Make.Add<StageFlower>(root, ("nextText", Make.Text("Next", root.transform)), ("backLine", Make.Object("BackLine", root.transform).AddComponent<Image>()),
+        var flower = Make.Add<StageFlower>(root, ("nextText", Make.Text("Next", root.transform)), ("backLine", Make.Part<Image>("BackLine", root.transform)),
             ("memberSprites", sprites), ("flowPanels", Enumerable.Range(0, 6).Select(i => FlowPanel($"Stage{i}", root.transform)).ToArray()),
             ("hiddenPanel", FlowPanel("Hidden", root.transform)), ("bundle", HostAssets.story),
             ("wakgoodVoice", Make.Audio("WakgoodVoice", root.transform, Make.Clip("w09"))), ("memberVoice", Make.Audio("MemberVoice", root.transform)));

@@ -33,6 +33,7 @@ public class StoryMainManager : MonoBehaviour
                 story.StoryClear();
                 yield return Talk();
 
+                story.SaveStory();
                 BundlePackage.userRecord.storyClearCount++;
                 BundlePackage.userRecord.Save();
                 User.Instance.isStoryMode = false;

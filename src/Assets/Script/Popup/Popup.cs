@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using TMPro;
 
@@ -71,8 +72,16 @@ public class Popup : Singleton<Popup>
         }
         else if (Input.GetKeyDown(KeyCode.Return))
         {
-            panel.SetActive(false);
-            onIndex?.Invoke(index);
+            StartCoroutine(IEAnswer());
         }
+    }
+
+    // 이 프레임의 Enter가 창 뒤로 넘어가지 않도록 프레임 끝에 닫습니다.
+    private IEnumerator IEAnswer()
+    {
+        yield return new WaitForEndOfFrame();
+
+        panel.SetActive(false);
+        onIndex?.Invoke(index);
     }
 }

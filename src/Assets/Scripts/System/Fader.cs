@@ -11,17 +11,18 @@ public class Fader : Singleton<Fader>
     public void FadeOut(Action onEnd = null)
     {
         StopAllCoroutines();
-        StartCoroutine(IEFade(1f, onEnd));
+        StartCoroutine(IEFade(0f, 1f, onEnd));
     }
 
     public void FadeIn()
     {
         StopAllCoroutines();
-        StartCoroutine(IEFade(0f, null));
+        StartCoroutine(IEFade(1f, 0f, null));
     }
 
-    private IEnumerator IEFade(float destination, Action onEnd)
+    private IEnumerator IEFade(float start, float destination, Action onEnd)
     {
+        group.alpha = start;
         while (group.alpha != destination)
         {
             group.alpha = Mathf.MoveTowards(group.alpha, destination, Time.deltaTime / FADE_TIME);
