@@ -44,8 +44,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-        public static void InitState(int seed) { random = new System.Random(seed); }
+        static readonly System.Random random = new System.Random();
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
         public static float value => (float)random.NextDouble();
     }
@@ -53,7 +52,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 

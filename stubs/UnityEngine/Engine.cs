@@ -170,7 +170,7 @@ namespace UnityEngine
             return value;
         }
 
-        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
@@ -213,7 +213,6 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Frame()
         {
-            Time.time += Time.deltaTime;
             Time.frameCount++;
             foreach (var source in Live().OfType<AudioSource>()) source.Advance(Time.deltaTime);
             var live = Live().OfType<MonoBehaviour>().Where(m => m.enabled).ToArray();

@@ -20,12 +20,11 @@ namespace UnityEngine
     {
         public int frequency { get; private set; }
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public float length => (float)samples / frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -43,7 +42,6 @@ namespace UnityEngine
         double position;
 
         public int timeSamples { get { return (int)position; } set { position = value; } }
-        public float time { get { return clip == null ? 0f : (float)(position / clip.frequency); } set { position = clip == null ? 0 : value * (double)clip.frequency; } }
 
         public void Play() { isPlaying = clip != null; }
         public void Pause() { isPlaying = false; }
@@ -68,7 +66,6 @@ namespace UnityEngine
     {
         readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
         public bool isPlaying { get; private set; }
-        public string playing { get; private set; }
 
         public AnimationState this[string name]
         {
@@ -80,7 +77,7 @@ namespace UnityEngine
         }
 
         public bool Play() { return Play(name); }
-        public bool Play(string animation) { playing = animation; return isPlaying = true; }
+        public bool Play(string animation) { return isPlaying = true; }
         public void Stop() { isPlaying = false; }
     }
 
@@ -89,7 +86,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class CanvasGroup : Behaviour

@@ -114,8 +114,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) { return children[index]; }
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }

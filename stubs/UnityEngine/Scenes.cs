@@ -17,7 +17,6 @@ namespace UnityEngine.Video
         public string url;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = !string.IsNullOrEmpty(url); }
-        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
     }
 }

@@ -105,6 +105,35 @@ public class StoryTests
     }
 
     [Fact]
+    public void AJururuStageBlindsFreezesOnPauseAndMissesCostHpDownToTheDefeat()
+    {
+        Play.NewData();
+        Play.Boot();
+        var story = BundlePackage.storyBundle;
+        story.NewSaveFile(STORY_DIFFICULT.Hard, false);
+        story.value.stages = new[] { new Stage(STORY_CATEGORY.JURURU, new[] { "FirstStep" }) };
+        story.value.storyLevel = 0;
+        story.value.hp = 60;
+        User.Instance.isStoryMode = true;
+        User.Instance.selectedBundle = Find("FirstStep");
+        Play.Scene("Game");
+
+        var blind = UnityEngine.Object.FindObjectOfType<JururuBlind>();
+        T Field<T>(string name) => (T)typeof(JururuBlind).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(blind);
+        Play.Until(() => Field<GameObject>("panel").activeSelf);
+        Play.Frames(1, KeyCode.Escape);
+        float alpha = Field<CanvasGroup>("group").alpha;
+        Play.Frames(30);
+        Assert.Equal((0f, alpha), (Field<Animation>("anim")["JururuBlind"].speed, Field<CanvasGroup>("group").alpha));
+        Play.Frames(1, KeyCode.Escape);
+        Play.Until(() => !Field<GameObject>("panel").activeSelf);
+
+        Play.Until(() => Scenes.current == "StoryMain");
+        Assert.Equal((STORY_STATE.Defeat1, MUSIC_STATE.Fail, 1, 80), (story.value.storyState, story.value.musicState, story.value.life, story.value.hp));
+        Assert.Equal(1, BundlePackage.userRecord.GetHighScore("FirstStep", MODE.Messi, false).failCount);
+    }
+
+    [Fact]
     public void TheStoryParserSplitsStatesAndNamedRows()
     {
         var story = new Story("[Main1]\n아이네: 안녕: 반가워\n\n혼잣말\n[Clear]\n비챤: 끝");
