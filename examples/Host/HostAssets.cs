@@ -43,7 +43,6 @@ static class HostAssets
         card.id = id;
         card.level = level;
         card.value = value;
-        card.sprite = Make.Sprite(card.name);
         card.sound = Make.Clip(card.name, 0.5f);
         return card;
     }

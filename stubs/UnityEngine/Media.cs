@@ -65,7 +65,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
-        public bool isPlaying { get; private set; }
 
         public AnimationState this[string name]
         {
@@ -76,9 +75,9 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() { return Play(name); }
-        public bool Play(string animation) { return isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public void Stop() { }
     }
 
     public class ParticleSystem : Component

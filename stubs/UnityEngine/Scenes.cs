@@ -15,9 +15,8 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public string url;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = !string.IsNullOrEmpty(url); }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }
 

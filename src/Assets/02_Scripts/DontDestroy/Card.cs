@@ -13,6 +13,5 @@ public class Card : ScriptableObject
     public CARD id;
     public int level;
     public int value;
-    public Sprite sprite;
     public AudioClip sound;
 }
