@@ -104,8 +104,6 @@ public class ResultManager : MonoBehaviour
         scores[6].ShowIncrese(Compare(compareScore.noteScore.miss), Mathf.Abs(compareScore.noteScore.miss).ToString("#,##0"), true);
         // rate
         scores[7].ShowIncrese(Compare(compareScore.rate), Mathf.Abs(compareScore.rate).ToString("F2") + '%');
-        // score
-        scores[8].ShowIncrese(Compare(compareScore.score), Mathf.Abs(compareScore.score).ToString("#,##0"));
         yield return halfSecond;
 
         if(resultData.isNewRate)

@@ -63,7 +63,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Quote, Plus, Comma, Minus, Period, Slash,
+        None, Backspace, Tab, Return, Escape, Quote, Plus, Comma, Minus, Period, Slash,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Semicolon, Equals, LeftBracket, RightBracket, BackQuote,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
@@ -85,7 +85,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { Console.WriteLine($"open {url}"); }
     }
 
-    public enum CursorLockMode { None, Locked }
+    public enum CursorLockMode { Locked }
 
     public static class Cursor
     {

@@ -227,7 +227,6 @@ namespace UnityEngine
             {
                 if (co.wait is WaitForEndOfFrame || co.done || !coroutines.Contains(co)) continue;
                 if (co.wait is WaitForSeconds && (co.seconds -= Time.deltaTime) > 1e-6) continue;
-                if (co.wait is Coroutine other && !other.done) continue;
                 Step(co);
             }
             foreach (var co in coroutines.Where(c => c.wait is WaitForEndOfFrame).ToArray()) Step(co);

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1>
     {
         event Action<T0, T1> calls;
-        public void AddListener(Action<T0, T1> call) { calls += call; }
         public void Invoke(T0 arg0, T1 arg1) { calls?.Invoke(arg0, arg1); }
     }
 

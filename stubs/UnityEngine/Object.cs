@@ -19,7 +19,6 @@ namespace UnityEngine
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
 
@@ -112,7 +111,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public Vector3 position
         {

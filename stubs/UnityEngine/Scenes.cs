@@ -23,10 +23,7 @@ namespace UnityEngine.Video
 namespace UnityEngine.Serialization
 {
     [System.AttributeUsage(System.AttributeTargets.Field)]
-    public sealed class FormerlySerializedAsAttribute : System.Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
+    public sealed class FormerlySerializedAsAttribute : System.Attribute { }
 }
 
 namespace TMPro

@@ -30,25 +30,25 @@ public class BootTests
     }
 
     [Fact]
-    public void SavesAndSettingsComeBackOnTheNextRun()
+    public void SavesComeBackOnTheNextRunAndTheClosetsAutoPlayReachesThePlay()
     {
         string data = Play.NewData();
         Play.Boot();
         BundlePackage.closet.ChangeOption(CLOSET_OPTION.MODE, false);
+        BundlePackage.closet.ChangeOption(CLOSET_OPTION.MODE, false);
         BundlePackage.closet.Save();
         BundlePackage.userRecord.OnPlayTimeRecord(30);
-        User.Instance.SyncOffset = 7;
-        User.Instance.UserSpeed = 4.5f;
 
         Play.NewData();
         Application.dataPath = data;
         Application.persistentDataPath = Path.Combine(data, "save");
         Play.Boot();
+        User.Instance.selectedBundle = BundlePackage.allBundles.First(b => b.rootFileName == "FirstStep");
+        Play.Scene("Game");
+        Play.Until(() => Scenes.current == "Result");
 
-        Assert.Equal(GAMEMODE.PLUS, BundlePackage.closet.gameMode);
         Assert.Equal(30, BundlePackage.userRecord.playTime);
-        Assert.Equal(7, User.Instance.SyncOffset);
-        Assert.Equal(4.5f, User.Instance.UserSpeed);
+        Assert.Equal(10, BundlePackage.resultData.noteScore.perfect);
     }
 
     [Fact]

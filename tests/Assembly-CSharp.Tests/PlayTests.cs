@@ -80,12 +80,8 @@ public class PlayTests
     }
 
     [Fact]
-    public void JudgeWindowsFollowTheClosetsGameModeAndAutoHitsEveryNote()
+    public void JudgeWindowsFollowTheClosetsGameMode()
     {
-        StartSong(GAMEMODE.AUTO);
-        Play.Until(() => Scenes.current == "Result");
-        Assert.Equal(10, BundlePackage.resultData.noteScore.perfect);
-
         StartSong(GAMEMODE.OFF);
         foreach (var (mode, perfectMilliSec) in new[] { (GAMEMODE.OFF, 66.68), (GAMEMODE.PLUS, 41.675), (GAMEMODE.MINUS, 91.685) })
         {

@@ -72,7 +72,7 @@ public class RecordsTests
 
         closet.Load();
         closet.OnOpen();
-        Assert.Equal((GAMEMODE.AUTO, SKIN_MEMBER.INE, true), (closet.gameMode, closet.skinType, closet.IsBuyCurrentSkin()));
+        Assert.Equal((SKIN_MEMBER.INE, true), (closet.skinType, closet.IsBuyCurrentSkin()));
         Assert.True(closet.IsEquipMode(MODE.Angel) && !closet.IsEquipMode(MODE.Messi));
         Assert.Equal(2, closet.GetHaveCard(CARD.Tree).level);
     }

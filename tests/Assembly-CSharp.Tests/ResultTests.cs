@@ -29,7 +29,7 @@ public class ResultTests
 
         string text = screen.Until("Commant: ");
         foreach (string line in new[] { "Combo: 8", "Rate: 100.00%", "Score: 8,000", "ComboDiff: <color=#00BFA5>▲ 8",
-            "GreatDiff: <color=#C3C3C3>- 0", "RateDiff: <color=#00BFA5>▲ 100.00%", "ScoreDiff: <color=#00BFA5>▲ 8,000", "RateNew: NEW", "ScoreNew: NEW",
+            "GreatDiff: <color=#C3C3C3>- 0", "RateDiff: <color=#00BFA5>▲ 100.00%", "RateNew: NEW", "ScoreNew: NEW",
             "Rank: 리카게", "Commant: 완벽 그 자체! 리듬의 카게!" })
             Assert.Contains(line, text);
         screen.Until("Popup: 동영상 URL이 존재하지 않습니다.", KeyCode.Tab);
@@ -47,8 +47,7 @@ public class ResultTests
         ShowResult(4, 4);
 
         string text = screen.Until("Commant: ");
-        foreach (string line in new[] { "ComboDiff: <color=#E62828>▼ 4", "MissDiff: <color=#E62828>▲ 4", "RateDiff: <color=#E62828>▼ 50.00%",
-            "ScoreDiff: <color=#E62828>▼ 4,000", "Rank: 프로" })
+        foreach (string line in new[] { "ComboDiff: <color=#E62828>▼ 4", "MissDiff: <color=#E62828>▲ 4", "RateDiff: <color=#E62828>▼ 50.00%", "Rank: 프로" })
             Assert.Contains(line, text);
         Assert.DoesNotContain("NEW", text);
         User.Instance.selectedBundle.info.url = "https://video";

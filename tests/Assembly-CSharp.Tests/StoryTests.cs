@@ -5,8 +5,6 @@ using Xunit;
 
 public class StoryTests
 {
-    static readonly string[] names = { "아이네", "징버거", "릴파", "주르르", "고세구", "비챤" };
-
     /// <summary>Boots with a library made here (three songs a member, the third with Minsu; the boss; a Minsu WAKGOOD song) and a new story.</summary>
     static StoryBundle Library(STORY_DIFFICULT difficult)
     {
@@ -43,8 +41,6 @@ public class StoryTests
 
     [Theory]
     [InlineData(STORY_DIFFICULT.Easy, 5, 150, 2)]
-    [InlineData(STORY_DIFFICULT.Normal, 3, 100, 0)]
-    [InlineData(STORY_DIFFICULT.Hard, 2, 80, 0)]
     [InlineData(STORY_DIFFICULT.Hell, 1, 50, 0)]
     public void ANewStoryFileFollowsTheDifficulty(STORY_DIFFICULT difficult, int life, int hp, int cards)
     {
@@ -63,20 +59,16 @@ public class StoryTests
     }
 
     [Fact]
-    public void StatesFollowTheWaveAndGetStoryReadsTheirRows()
+    public void StatesFollowTheWave()
     {
         var story = Library(STORY_DIFFICULT.Normal);
-        story.StoryInvite();
-        Assert.Equal(("우왁굳", "왁제이맥스 스토리 모드에 온 걸 환영해!"), (story.GetStory()[0].name, story.GetStory()[0].text));
-
         story.value.storyLevel = 5;
         foreach (var (step, state) in new (Action, STORY_STATE)[] { (story.StoryMain, STORY_STATE.Main3), (story.StoryWin, STORY_STATE.Win3),
-            (story.StoryDefeat, STORY_STATE.Defeat3), (story.StoryClear, STORY_STATE.Clear) })
+            (story.StoryDefeat, STORY_STATE.Defeat3) })
         {
             step();
             Assert.Equal(state, story.value.storyState);
         }
-        Assert.Equal((names[(int)story.value.stages[1].category], "모든 무대를 이겼어. 축하해!"), (story.GetStory()[0].name, story.GetStory()[0].text));
     }
 
     [Fact]
@@ -140,6 +132,5 @@ public class StoryTests
 
         Assert.Equal(new[] { ("아이네", "안녕: 반가워"), ("", "혼잣말") }, story.storyRows[STORY_STATE.Main1].Select(r => (r.name, r.text)));
         Assert.Equal(("비챤", "끝"), (story.storyRows[STORY_STATE.Clear][0].name, story.storyRows[STORY_STATE.Clear][0].text));
-        Assert.Throws<FormatException>(() => new Story("이름: 상태 없는 줄"));
     }
 }

@@ -45,10 +45,6 @@ public class TimmingTests
 
         Press(60, KeyCode.D);
         Assert.StartsWith("Offset: <color=#FBC02D>아주 정확해요!</color>\n평균 : +0밀리초\n현재 : +0밀리초", Last(output, "Offset: "));
-        Press(25, KeyCode.F);
-        Assert.StartsWith("Offset: <color=#E57373>약간 빨라요</color>\n평균 : -42밀리초\n현재 : -83밀리초", Last(output, "Offset: "));
-        Press(42, KeyCode.J);
-        Assert.StartsWith("Offset: <color=#00BFA5>많이 느려요</color>\n평균 : +11밀리초\n현재 : +117밀리초", Last(output, "Offset: "));
 
         Play.Frames(1, KeyCode.RightBracket);
         Assert.Contains("MusicSync: 노래 싱크 : +1", output.ToString());

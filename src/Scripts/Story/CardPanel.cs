@@ -3,15 +3,11 @@ using UnityEngine;
 using TMPro;
 
 // 적용 중인 카드 목록
-public class CardPanel : MonoBehaviour
+public abstract class CardPanel : MonoBehaviour
 {
     [SerializeField] protected TMP_Text cardText;
 
-    public virtual void UpdateCardPanel()
-    {
-        List<HaveCard> cardList = User.Instance.isStoryMode ? BundlePackage.storyBundle.value.haveCards : BundlePackage.closet.equipCard;
-        SetupCardList(cardList, cardList.Count);
-    }
+    public abstract void UpdateCardPanel();
 
     protected void SetupCardList(List<HaveCard> cardList, int count)
     {

@@ -85,11 +85,7 @@ public static class MusicDB
     {
         using (BinaryReader reader = new BinaryReader(File.OpenRead(address)))
         {
-            if (Encoding.ASCII.GetString(reader.ReadBytes(4)) != "RIFF")
-            {
-                throw new InvalidDataException("WAV 파일이 아닙니다: " + address);
-            }
-            reader.ReadBytes(8);
+            reader.ReadBytes(12);
 
             int channels = 0, frequency = 0, bits = 0;
             while (reader.BaseStream.Position + 8 <= reader.BaseStream.Length)

@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class AudioManager : Singleton<AudioManager>
 {
-    [SerializeField] private AudioSource voiceSource;
-    [SerializeField] private AudioSource seSource;
+	[SerializeField] private AudioSource voiceSource;
+	[SerializeField] private AudioSource seSource;
 
-    public void PlayVoice(AudioClip clip)
-    {
-        voiceSource.clip = clip;
-        voiceSource.Play();
-    }
+	public void PlayVoice(AudioClip clip)
+	{
+		voiceSource.clip = clip;
+		voiceSource.Play();
+	}
 
-    public void PlaySe(AudioClip clip, float volume, bool isLoop)
-    {
-        seSource.clip = clip;
-        seSource.volume = volume;
-        seSource.loop = isLoop;
-        seSource.Play();
-    }
+	public void PlaySe(AudioClip clip, float volume, bool isLoop)
+	{
+		seSource.clip = clip;
+		seSource.volume = volume;
+		seSource.loop = isLoop;
+		seSource.Play();
+	}
 }

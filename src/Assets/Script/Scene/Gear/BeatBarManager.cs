@@ -18,11 +18,6 @@ public class BeatBarManager : MonoBehaviour
 
     public void OnMove()
     {
-        if (beatHeight <= 0f)
-        {
-            return;
-        }
-
         int firstBeat = Mathf.FloorToInt(-movePivot.localPosition.y / beatHeight);
         for (int i = 0; i < bars.Length; i++)
         {

@@ -1,10 +1,11 @@
+using UnityEngine;
 using TMPro;
 
 public class ComboUI : Singleton<ComboUI>
 {
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private TMP_Text comboText;
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private TMP_Text rateText;
 
     public void OnCombo(int combo)

@@ -1,8 +1,9 @@
+using UnityEngine;
 using TMPro;
 
 public class JudgeUI : Singleton<JudgeUI>
 {
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private TMP_Text judgeText;
 
     public void OnJudge(Judgement.JUDGE judge)

@@ -31,11 +31,6 @@ public class Story
                 continue;
             }
 
-            if (rows == null)
-            {
-                throw new FormatException("스토리 상태가 없는 줄: " + line);
-            }
-
             int split = line.IndexOf(':');
             rows.Add(split < 0 ? new StoryRow(string.Empty, line) : new StoryRow(line.Substring(0, split).Trim(), line.Substring(split + 1).Trim()));
         }
