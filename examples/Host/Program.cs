@@ -53,7 +53,10 @@ static class Program
                 Console.WriteLine($"song {User.Instance.selectedBundle.rootFileName} {User.Instance.selectedBundle.mode}");
                 return;
             case "story":
-                BundlePackage.storyBundle.NewSaveFile(Enum.Parse<STORY_DIFFICULT>(words[1]), true);
+                if (words.Length > 1)
+                {
+                    BundlePackage.storyBundle.NewSaveFile(Enum.Parse<STORY_DIFFICULT>(words[1]), true);
+                }
                 User.Instance.isStoryMode = true;
                 return;
             default:

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop that a host drives. It runs frames of a fixed
 // 1/60 s, sends Awake/OnEnable/Start/Update/OnDisable/OnDestroy to the most derived declaration,
-// resumes coroutines, moves playing audio on and loads scenes through the host's hook.
+// resumes coroutines, moves playing audio and animations on and loads scenes through the host's hook.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -223,6 +223,7 @@ namespace UnityEngine
             }
             foreach (var mb in live)
                 if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
+            foreach (var animation in Live().OfType<Animation>()) animation.Advance(Time.deltaTime);
             foreach (var co in coroutines.ToArray())
             {
                 if (co.wait is WaitForEndOfFrame || co.done || !coroutines.Contains(co)) continue;

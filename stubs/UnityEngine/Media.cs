@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine: camera, sprites, text assets, audio, animation and effects. It draws
-// nothing and sounds nothing; a playing AudioSource moves timeSamples on with time.
+// nothing and sounds nothing; a playing AudioSource moves timeSamples on with time, and a playing
+// Animation moves its clip's time on and calls the clip's events on the object's scripts.
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -57,14 +60,31 @@ namespace UnityEngine
         }
     }
 
+    public sealed class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        public float length;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
     public sealed class AnimationState
     {
         public float speed = 1f;
+        internal float time;
+        internal AnimationClip clip;
     }
 
     public class Animation : Behaviour
     {
         readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
+        AnimationState playing;
+
+        public AnimationClip clip;
 
         public AnimationState this[string name]
         {
@@ -75,9 +95,28 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public void Stop() { }
+        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; }
+
+        public bool Play() { return clip != null && Play(clip.name); }
+        public bool Play(string animation)
+        {
+            playing = this[animation];
+            playing.time = 0f;
+            return playing.clip != null;
+        }
+        public void Stop() { playing = null; }
+
+        internal void Advance(float deltaTime)
+        {
+            if (playing?.clip == null) return;
+            var state = playing;
+            float from = state.time;
+            state.time += deltaTime * state.speed;
+            foreach (var e in state.clip.events)
+                if (from < e.time && e.time <= state.time)
+                    foreach (var mb in gameObject.components.OfType<MonoBehaviour>().ToArray()) Engine.Send(mb, e.functionName);
+            if (playing == state && state.time >= state.clip.length) playing = null;
+        }
     }
 
     public class ParticleSystem : Component

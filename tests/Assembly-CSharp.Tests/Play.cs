@@ -52,6 +52,12 @@ static class Play
         Assert.True(done(), "not reached in time");
     }
 
+    /// <summary>A script's serialised field, as the scene file holds it.</summary>
+    public static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+    }
+
     public static void Scene(string name)
     {
         SceneManager.LoadScene(name);

@@ -32,6 +32,7 @@ public class ResultTests
             "GreatDiff: <color=#C3C3C3>- 0", "RateDiff: <color=#00BFA5>▲ 100.00%", "RateNew: NEW", "ScoreNew: NEW",
             "Rank: 리카게", "Commant: 완벽 그 자체! 리듬의 카게!" })
             Assert.Contains(line, text);
+        Play.Until(() => Play.Field<Animation>(UnityEngine.Object.FindObjectOfType<ResultRank>(), "kageEffectAnim").gameObject.activeSelf);
         screen.Until("Popup: 동영상 URL이 존재하지 않습니다.", KeyCode.Tab);
         screen.Until("scene Main", KeyCode.Return);
     }

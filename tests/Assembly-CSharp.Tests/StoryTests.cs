@@ -96,22 +96,29 @@ public class StoryTests
         Assert.Equal((1, false), (BundlePackage.userRecord.storyClearCount, User.Instance.isStoryMode));
     }
 
-    [Fact]
-    public void AJururuStageBlindsFreezesOnPauseAndMissesCostHpDownToTheDefeat()
+    /// <summary>A story on Hard whose first stage is the member's, on the shipped song; the play scene is next.</summary>
+    static StoryBundle MemberStage(STORY_CATEGORY member)
     {
         Play.NewData();
         Play.Boot();
         var story = BundlePackage.storyBundle;
         story.NewSaveFile(STORY_DIFFICULT.Hard, false);
-        story.value.stages = new[] { new Stage(STORY_CATEGORY.JURURU, new[] { "FirstStep" }) };
+        story.value.stages = new[] { new Stage(member, new[] { "FirstStep" }) };
         story.value.storyLevel = 0;
-        story.value.hp = 60;
         User.Instance.isStoryMode = true;
         User.Instance.selectedBundle = Find("FirstStep");
+        return story;
+    }
+
+    [Fact]
+    public void AJururuStageBlindsFreezesOnPauseAndMissesCostHpDownToTheDefeat()
+    {
+        var story = MemberStage(STORY_CATEGORY.JURURU);
+        story.value.hp = 60;
         Play.Scene("Game");
 
         var blind = UnityEngine.Object.FindObjectOfType<JururuBlind>();
-        T Field<T>(string name) => (T)typeof(JururuBlind).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(blind);
+        T Field<T>(string name) => Play.Field<T>(blind, name);
         Play.Until(() => Field<GameObject>("panel").activeSelf);
         Play.Frames(1, KeyCode.Escape);
         float alpha = Field<CanvasGroup>("group").alpha;
@@ -123,6 +130,25 @@ public class StoryTests
         Play.Until(() => Scenes.current == "StoryMain");
         Assert.Equal((STORY_STATE.Defeat1, MUSIC_STATE.Fail, 1, 80), (story.value.storyState, story.value.musicState, story.value.life, story.value.hp));
         Assert.Equal(1, BundlePackage.userRecord.GetHighScore("FirstStep", MODE.Messi, false).failCount);
+    }
+
+    [Fact]
+    public void ABossStagesJammerComesAtItsAnimationEventAndWaitsWhilePaused()
+    {
+        MemberStage(STORY_CATEGORY.ISEDOL);
+        BundlePackage.closet.gameMode = GAMEMODE.AUTO;
+        Play.Scene("Game");
+
+        var boss = UnityEngine.Object.FindObjectOfType<BossSkillActive>();
+        var jammerVoice = Play.Field<AudioSource>(boss, "jammerVoice");
+        Play.Until(() => Play.Field<int>(NoteGenerator.Instance, "skillStep") == 2);
+        Play.Frames(120, KeyCode.Escape);
+        Assert.False(jammerVoice.isPlaying || Play.Field<ParticleSystem>(boss, "jammerFx").isPlaying);
+
+        Play.Frames(1, KeyCode.Escape);
+        Play.Until(() => jammerVoice.isPlaying, 60);
+        Assert.True(Play.Field<ParticleSystem>(boss, "jammerFx").isPlaying);
+        Assert.False(Play.Field<AudioSource>(boss, "memberVoice").isPlaying);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // The host's boot scene: BundlePackage with the assets it holds, and what it keeps across scenes
-// (the fader, the message window and the notice).
+// (the message window and the notice).
 using UnityEngine;
 
 static partial class Scenes
@@ -10,11 +10,6 @@ static partial class Scenes
         var package = Make.Add<BundlePackage>(root, ("_userRecordBundle", HostAssets.record), ("_storyBundle", HostAssets.story),
             ("_userClosetBundle", HostAssets.closet), ("_resourceBundle", HostAssets.resources), ("_resultData", HostAssets.result));
         Make.Add<BootLoader>(root, ("package", package), ("progressText", Make.Text("Loading", root.transform)));
-
-        var fader = Make.Object("Fader", root.transform);
-        var group = fader.AddComponent<CanvasGroup>();
-        group.alpha = 0f;
-        Make.Add<Fader>(fader, ("group", group));
 
         var popup = Make.Object("Popup", root.transform);
         var panel = Make.Object("PopupPanel", popup.transform, false);

@@ -57,10 +57,13 @@ static partial class Scenes
         Make.Set(generator, "pausePanel", pausePanel);
         Make.Set(generator, "pauseText", Make.Text("Pause", pausePanel.transform));
         Make.Set(generator, "cardText", Make.Text("Card", canvas));
-        Make.Set(generator, "bossSkill", Make.Add<BossSkillActive>(Make.Object("BossSkill", skills), ("bossImage", Make.Part<Image>("Boss", skills)),
+        var boss = Make.Object("BossSkill", skills);
+        var bossAnim = boss.AddComponent<Animation>();
+        bossAnim.AddClip(Make.AnimationClip("BossSkillJammer", 2f, "OnJammer", 1f), "BossSkillJammer");
+        Make.Set(generator, "bossSkill", Make.Add<BossSkillActive>(boss, ("bossImage", Make.Part<Image>("Boss", skills)),
             ("bossRoomImage", Make.Part<Image>("BossRoom", skills)), ("memberVoice", Make.Audio("BossVoice", skills)),
             ("jammerVoice", Make.Audio("JammerVoice", skills, Make.Clip("jammer"))), ("jammerFx", Make.Part<ParticleSystem>("JammerFx", skills)),
-            ("anim", Make.Part<Animation>("BossAnim", skills))));
+            ("anim", bossAnim)));
         Make.Set(generator, "burgerSkill", Make.Add<BurgerSkill>(Make.Object("BurgerSkill", skills), ("fx", Make.Part<ParticleSystem>("BurgerFx", skills)),
             ("anim", Make.Part<Animation>("BurgerAnim", skills)), ("audioSource", Make.Audio("BurgerAudio", skills, Make.Clip("burger")))));
         Make.Set(generator, "jururuBlind", Make.Add<JururuBlind>(Make.Object("JururuBlind", skills), ("anim", Make.Part<Animation>("BlindAnim", skills)),

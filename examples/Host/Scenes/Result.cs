@@ -33,6 +33,9 @@ static partial class Scenes
     static ResultRank Rank(Transform parent)
     {
         var rank = Make.Object("RankPanel", parent);
+        var anim = rank.AddComponent<Animation>();
+        anim.clip = Make.AnimationClip("Rank_Appear", 1f, "OnEndAppear", 1f);
+        anim.AddClip(anim.clip, anim.clip.name);
         var type = typeof(ResultRank).GetNestedType("RankImage", BindingFlags.NonPublic);
         var images = Array.CreateInstance(type, 6);
         for (int i = 0; i < images.Length; i++)
@@ -43,7 +46,7 @@ static partial class Scenes
             Make.Set(image, "upSprite", Make.Sprite($"RankUp{i}"));
             images.SetValue(image, i);
         }
-        return Make.Add<ResultRank>(rank, ("anim", rank.AddComponent<Animation>()), ("kageEffectAnim", Make.Part<Animation>("KageEffect", rank.transform)),
+        return Make.Add<ResultRank>(rank, ("anim", anim), ("kageEffectAnim", Make.Part<Animation>("KageEffect", rank.transform)),
             ("group", rank.AddComponent<CanvasGroup>()), ("rankUpImage", Make.Part<Image>("RankUp", rank.transform)), ("rankDownImage", Make.Part<Image>("RankDown", rank.transform)),
             ("rankText", Make.Text("Rank", rank.transform)), ("rankImages", images));
     }

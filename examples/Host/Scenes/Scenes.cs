@@ -1,4 +1,5 @@
-// The host's scenes: each builds its objects and serialised fields as the scene file would.
+// The host's scenes: each builds its objects and serialised fields as the scene file would, and
+// each but the card pick (loaded on top of the result) holds its own fader.
 using UnityEngine;
 
 static partial class Scenes
@@ -20,6 +21,13 @@ static partial class Scenes
             case "Edit": Edit(); break;
             case "Ending": Ending(); break;
             // "Main": the song list, whose script isn't in this code
+        }
+        if (name != "SelectCard")
+        {
+            var fader = Make.Object("Fader");
+            var group = fader.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            Make.Add<Fader>(fader, ("group", group));
         }
     }
 }

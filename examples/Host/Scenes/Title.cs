@@ -2,6 +2,7 @@
 // developers' window that one of them opens, with the developers and the way back (FinalEnd).
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 
@@ -13,6 +14,7 @@ static partial class Scenes
         var start = TitleButton<TitleButtonUI>("Start", "게임 시작", root);
         var credit = TitleButton<TitleButtonDifficult>("Credit", "만든 사람들", root);
         Make.Set(start, "isFirstSelected", true);
+        Make.Set(start, "onSubmit", Make.Event(() => SceneManager.LoadScene("Main")));
         Make.Set(start, "downButton", credit);
         Make.Set(credit, "upButton", start);
 
