@@ -1,6 +1,6 @@
-// The host's chart editor scene: the edit generator with its notes and beat bars, the judgement the
-// generator sets up (it judges nothing here: disabled), the editor's title, the song info window and
-// the file window.
+// The host's chart editor scene: the edit generator with its cursor, notes and beat bars, the judgement
+// the generator sets up (it judges nothing here: disabled), the editor's title with the maker window,
+// the song info window and the file window.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,14 +15,16 @@ static partial class Scenes
         var syncPivot = Make.Object("SyncPivot", root.transform).transform;
         var noteParent = Make.Object("Notes", syncPivot).transform;
         var bars = Enumerable.Range(0, 8).Select(i => (RectTransform)Make.Object($"BeatBar{i}", syncPivot).transform).ToArray();
-        Make.Add<EditGenerator>(root, ("musicAudio", Make.Audio("Music", canvas)), ("musicVideo", Make.Part<VideoPlayer>("Video", canvas)),
+        Make.Add<EditGenerator>(root, ("cursorText", Make.Text("Cursor", canvas)), ("musicAudio", Make.Audio("Music", canvas)), ("musicVideo", Make.Part<VideoPlayer>("Video", canvas)),
             ("noteParent", noteParent), ("notePrefab", Make.Note<Note>(noteParent)), ("longNotePrefab", Make.Note<LongNote>(noteParent)),
             ("syncPivot", (RectTransform)syncPivot), ("heightOffset", -100f),
             ("beatManager", Make.Add<BeatBarManager>(Make.Object("BeatBars", root.transform), ("bars", bars), ("movePivot", root.transform))));
         Make.Add<Judgement>(Make.Object("Judgement", canvas), ("closetBundle", HostAssets.closet)).enabled = false;
 
         var info = Make.Object("EditInfoUI", canvas);
-        Make.Add<EditInfoUI>(info, ("titleText", Make.Text("EditorTitle", info.transform)), ("infoText", Make.Text("EditorInfo", info.transform)));
+        var makerPanel = Make.Object("MakerPanel", info.transform, false);
+        Make.Add<EditInfoUI>(info, ("titleText", Make.Text("EditorTitle", info.transform)), ("infoText", Make.Text("EditorInfo", info.transform)),
+            ("makerPanel", makerPanel), ("makerText", Make.Text("Maker", makerPanel.transform)));
         var musicInfo = Make.Object("EditMusicInfo", canvas);
         var infoPanel = Make.Object("MusicInfoPanel", musicInfo.transform, false);
         Make.Add<EditMusicInfo>(musicInfo, ("panel", infoPanel), ("infoText", Make.Text("MusicInfo", infoPanel.transform)));

@@ -77,30 +77,26 @@ public class EditDirectory : Singleton<EditDirectory>
             panel.SetActive(false);
             onEnd?.Invoke(isSubmit ? fileName : string.Empty);
         }
-        else if (type == TYPE.Save)
+        else if (type == TYPE.Save && InputName(fileName) != fileName)
         {
-            InputName();
-        }
-    }
-
-    private void InputName()
-    {
-        string newName = fileName;
-        for (KeyCode key = KeyCode.A; key <= KeyCode.Z; key++)
-        {
-            if (Input.GetKeyDown(key)) newName += key.ToString().ToLower();
-        }
-        for (KeyCode key = KeyCode.Alpha0; key <= KeyCode.Alpha9; key++)
-        {
-            if (Input.GetKeyDown(key)) newName += (char)('0' + (key - KeyCode.Alpha0));
-        }
-        if (Input.GetKeyDown(KeyCode.Backspace) && newName.Length > 0) newName = newName.Substring(0, newName.Length - 1);
-
-        if (newName != fileName)
-        {
-            fileName = newName;
+            fileName = InputName(fileName);
             index = Array.IndexOf(files, fileName);
             ShowFiles();
         }
+    }
+
+    // 이 프레임에 누른 글자, 숫자를 이름 뒤에 붙이고, Backspace로 마지막 글자를 지웁니다.
+    public static string InputName(string name)
+    {
+        for (KeyCode key = KeyCode.A; key <= KeyCode.Z; key++)
+        {
+            if (Input.GetKeyDown(key)) name += key.ToString().ToLower();
+        }
+        for (KeyCode key = KeyCode.Alpha0; key <= KeyCode.Alpha9; key++)
+        {
+            if (Input.GetKeyDown(key)) name += (char)('0' + (key - KeyCode.Alpha0));
+        }
+        if (Input.GetKeyDown(KeyCode.Backspace) && name.Length > 0) name = name.Substring(0, name.Length - 1);
+        return name;
     }
 }
