@@ -111,6 +111,13 @@ public class EditTests : IDisposable
         Assert.Equal(info, File.ReadAllText(infoPath));
         Assert.Equal(("FirstStep", 120), (Info().title, Info().bpm));
 
+        // 제목이 비면 Enter로 확인되지 않고 창이 그대로 남습니다
+        Keys(KeyCode.I);
+        Keys(Enumerable.Repeat(KeyCode.Backspace, 9).ToArray());
+        Keys(KeyCode.Return, KeyCode.Escape);
+        Assert.Equal(info, File.ReadAllText(infoPath));
+        Assert.Equal(("FirstStep", 120), (Info().title, Info().bpm));
+
         Keys(KeyCode.I, KeyCode.X, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Backspace, KeyCode.Alpha5, KeyCode.Return);
         Assert.Contains("기본 정보를 성공적으로 변경했습니다.", printed.ToString());
         MusicInfo saved = JsonUtility.FromJson<MusicInfo>(CryptManager.Decrypt(File.ReadAllText(infoPath)));

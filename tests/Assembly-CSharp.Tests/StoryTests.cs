@@ -92,7 +92,7 @@ public class StoryTests
 
         story.value.musicState = MUSIC_STATE.Clear;
         Play.Scene("StoryMain");
-        Assert.Contains("Talk: 모든 무대를 이겼어. 축하해!", screen.Until("scene Main", KeyCode.Return));
+        Assert.Contains("Talk: 모든 무대를 이겼어. 축하해!", screen.Until("scene Ending", KeyCode.Return));
         Assert.Equal((1, false), (BundlePackage.userRecord.storyClearCount, User.Instance.isStoryMode));
     }
 

@@ -60,7 +60,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void EndingCreditScrollsFasterWithEscapeAndEnterAtTheEndFadesOut()
+    public void EndingCreditScrollsFasterWithEscapeAndEnterAtTheEndFadesOutToMain()
     {
         Title();
         Play.Scene("Ending");
@@ -76,5 +76,6 @@ public class TitleTests
         Play.Until(() => rect.localPosition.y == rect.sizeDelta.y);
         Play.Frames(61, KeyCode.Return);
         Assert.Equal(0f, bgm.volume);
+        Play.Until(() => Scenes.current == "Main");
     }
 }

@@ -47,7 +47,7 @@ public class EditMusicInfo : Singleton<EditMusicInfo>
             return;
         }
 
-        bool isConfirm = Input.GetKeyDown(KeyCode.Return);
+        bool isConfirm = Input.GetKeyDown(KeyCode.Return) && info.IsSetInfo();
         if (isConfirm || Input.GetKeyDown(KeyCode.Escape))
         {
             if (isConfirm)

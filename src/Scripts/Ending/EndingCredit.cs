@@ -61,6 +61,8 @@ public class EndingCredit : MonoBehaviour
 
         while (!isEndCredit)
             yield return null;
+
+        SceneManager.LoadScene("Main");
     }
 
     IEnumerator IEFast()

@@ -37,7 +37,7 @@ public class StoryMainManager : MonoBehaviour
                 BundlePackage.userRecord.storyClearCount++;
                 BundlePackage.userRecord.Save();
                 User.Instance.isStoryMode = false;
-                SceneManager.LoadScene("Main");
+                SceneManager.LoadScene("Ending");
                 yield break;
             }
         }
