@@ -12,7 +12,7 @@ public class RecordsTests
     }
 
     [Fact]
-    public void RandomSongStaysInTheLevelRangeAndAvoidsRecentOnes()
+    public void RandomSongStaysInTheLevelRangeAndAvoidsRecentOnesUnlessItIsTheOnlyOne()
     {
         Play.NewData();
         Play.Boot();
@@ -26,6 +26,11 @@ public class RecordsTests
 
         Assert.Equal(new[] { "A", "B" }, new[] { first, second }.OrderBy(n => n));
         Assert.Equal(first, third); // 모두 플레이하면 마지막 곡만 남기고 다시 섞음
+
+        BundlePackage.closet.randomLevelMin = 12;
+        BundlePackage.closet.randomLevelMax = 15;
+        Assert.Equal("High", BundlePackage.userRecord.GetRandomMusic().rootFileName);
+        Assert.Equal("High", BundlePackage.userRecord.GetRandomMusic().rootFileName); // 곡이 하나뿐이면 그 곡을 다시 고름
     }
 
     [Fact]

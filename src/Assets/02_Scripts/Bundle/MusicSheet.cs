@@ -163,7 +163,6 @@ public class MusicSheet
 
     public void Save(string folder)
     {
-        IsChange = false;
         using (StreamWriter writer = new StreamWriter(Paths.GetMusicFilePath(folder, data.fileName, "txt"), false))
         {
             string json = JsonUtility.ToJson(data, true);
@@ -171,6 +170,7 @@ public class MusicSheet
 
             writer.Write(json);
         }
+        IsChange = false;
     }
 
     public bool Load(string folder, string fileName)

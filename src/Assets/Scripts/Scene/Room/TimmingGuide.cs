@@ -334,13 +334,13 @@ public class TimmingGuide : Generator
 		{
 			user.NoteOffset = Mathf.Clamp(user.NoteOffset - 1, User.MIN_NOTE_OFFSET, User.MAX_NOTE_OFFSET);
 			hotKeySe.Play();
-			OnApplyChangeSpeed();
+			OnApplyChangeSync();
 		}
 		else if (Input.GetKeyDown(KeyCode.Plus) || Input.GetKeyDown(KeyCode.Equals))
 		{
 			user.NoteOffset = Mathf.Clamp(user.NoteOffset + 1, User.MIN_NOTE_OFFSET, User.MAX_NOTE_OFFSET);
 			hotKeySe.Play();
-			OnApplyChangeSpeed();
+			OnApplyChangeSync();
 		}
 	}
 

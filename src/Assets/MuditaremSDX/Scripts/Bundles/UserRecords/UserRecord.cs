@@ -274,8 +274,8 @@ public class UserRecord : IBundle
         if (played.Length >= totals.Length)
         {   // 모두 플레이한 경우 큐를 비워준다
             this.playedRandomList.Clear();
-            // 마지막 플레이는 보존
-            this.playedRandomList.Add(played.Last());
+            // 마지막 플레이는 보존 (곡이 하나뿐이면 그 곡을 다시 고른다)
+            if (totals.Length > 1) this.playedRandomList.Add(played.Last());
         }
         normals = normals.Where(bundle => !this.playedRandomList.Contains(bundle.rootFileName)).ToList();
 
