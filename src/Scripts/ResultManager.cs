@@ -41,7 +41,7 @@ public class ResultManager : MonoBehaviour
 
     IEnumerator IEResultProcess()
     {
-        var filpSecond = new WaitForSeconds(0.1f);
+        var flipSecond = new WaitForSeconds(0.1f);
         var halfSecond = new WaitForSeconds(0.35f);
         var oneSecond = new WaitForSeconds(0.75f);
 
@@ -60,31 +60,31 @@ public class ResultManager : MonoBehaviour
 
         // combo
         scores[0].Setup(currentScore.noteScore.highCombo.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // hit
         scores[1].Setup(currentScore.noteScore.hitCount.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // perfect
         scores[2].Setup(currentScore.noteScore.perfect.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // great
         scores[3].Setup(currentScore.noteScore.great.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // good
         scores[4].Setup(currentScore.noteScore.good.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // bad
         scores[5].Setup(currentScore.noteScore.bad.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // miss
         scores[6].Setup(currentScore.noteScore.miss.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
         // rate
         scores[7].Setup(currentScore.rate.ToString("F2") + '%');
-        yield return filpSecond;
+        yield return flipSecond;
         // score
         scores[8].Setup(currentScore.score.ToString("#,##0"));
-        yield return filpSecond;
+        yield return flipSecond;
 
         var compareScore = currentScore - oldHighScore;
 

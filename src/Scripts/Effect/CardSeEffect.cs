@@ -8,7 +8,7 @@ public class CardSeEffect : SeEffect
     {
         if(!source.isPlaying && !isPlayingAudio)
         {
-            NoteGenerator.Instance.onPauseGame -= OnPuaseGame;
+            NoteGenerator.Instance.onPauseGame -= OnPauseGame;
             NoteGenerator.Instance.onUnpauseGame -= OnUnpauseGame;
             
             Destroy(gameObject);
@@ -19,11 +19,11 @@ public class CardSeEffect : SeEffect
     {
         base.SetSE(clip, volumn);
         
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
-    private void OnPuaseGame()
+    private void OnPauseGame()
     {
         isPlayingAudio = source.isPlaying;
 

@@ -15,11 +15,11 @@ public class BossSkillActive : MonoBehaviour
 
     void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
-    private void OnPuaseGame()
+    private void OnPauseGame()
     {
         anim["BossSkillActive"].speed = 0f;
         anim["BossSkillJammer"].speed = 0f;

@@ -11,11 +11,11 @@ public class BurgerSkill : MonoBehaviour
 
     void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
-    private void OnPuaseGame()
+    private void OnPauseGame()
     {
         anim["JingburgerSkill"].speed = 0f;
         isPlayingFx = fx.isPlaying;

@@ -10,11 +10,11 @@ public class JururuBlind : MonoBehaviour
 
     private void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
-    private void OnPuaseGame()
+    private void OnPauseGame()
     {
         anim["JururuBlind"].speed = 0f;
     }

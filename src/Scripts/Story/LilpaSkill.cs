@@ -12,7 +12,7 @@ public class LilpaSkill : MonoBehaviour
 
     bool isPlayingLilpaFx;
     bool isPlayingBloodLeft;
-    bool isplayingBloodRight;
+    bool isPlayingBloodRight;
     bool isPlayingAudio;
 
     const float fundamentalFadeTime = 0.5f;
@@ -21,11 +21,11 @@ public class LilpaSkill : MonoBehaviour
 
     void Start()
     {
-        NoteGenerator.Instance.onPauseGame += OnPuaseGame;
+        NoteGenerator.Instance.onPauseGame += OnPauseGame;
         NoteGenerator.Instance.onUnpauseGame += OnUnpauseGame;
     }
 
-    private void OnPuaseGame()
+    private void OnPauseGame()
     {
         isPlayingLilpaFx = lilpaFx.isPlaying;
         if(isPlayingLilpaFx)
@@ -35,8 +35,8 @@ public class LilpaSkill : MonoBehaviour
         if(isPlayingBloodLeft)
             bloodLeftFx.Pause();
         
-        isplayingBloodRight = bloodRightFx.isPlaying;
-        if(isplayingBloodRight)
+        isPlayingBloodRight = bloodRightFx.isPlaying;
+        if(isPlayingBloodRight)
             bloodRightFx.Pause();
 
         isPlayingAudio = whiteNoice.isPlaying;
@@ -50,7 +50,7 @@ public class LilpaSkill : MonoBehaviour
             lilpaFx.Play();
         if(isPlayingBloodLeft)
             bloodLeftFx.Play();
-        if(isplayingBloodRight)
+        if(isPlayingBloodRight)
             bloodRightFx.Play();
 
         if(isPlayingAudio)

@@ -62,10 +62,10 @@ public class BundlePackage : MonoBehaviour
 		_storyBundle.Init(Paths.KEY_SAVE_STORY, "Story.wak");
 		_resultData.Init();
 
-		var uncStoreSheetPath = Path.Combine(Application.dataPath, Paths.FOLDER_SAVE_DATA);
-		if (Directory.Exists(uncStoreSheetPath))
+		var beforeSaveDataPath = Path.Combine(Application.dataPath, Paths.FOLDER_SAVE_DATA);
+		if (Directory.Exists(beforeSaveDataPath))
 		{
-			Directory.Delete(uncStoreSheetPath, true);
+			Directory.Delete(beforeSaveDataPath, true);
 		}
 
 		userRecord = _userRecordBundle.value;

@@ -282,7 +282,7 @@ public class TimmingGuide : Generator
 			hitCount++;
 
 			totalMilliSec += milliSec;
-			var addiMilliSec = Mathf.RoundToInt((float)totalMilliSec / hitCount);
+			var averageMilliSec = Mathf.RoundToInt((float)totalMilliSec / hitCount);
 
 			StringBuilder builder = new StringBuilder();
 
@@ -299,7 +299,7 @@ public class TimmingGuide : Generator
 				builder.AppendLine((isEarly ? "<color=#B71C1C>많이 빨라요" : "<color=#00BFA5>많이 느려요") + "</color>");
 			}
 			
-			builder.AppendLine(string.Format("평균 : {0}{1}밀리초", addiMilliSec>=0 ? "+" : string.Empty, addiMilliSec));
+			builder.AppendLine(string.Format("평균 : {0}{1}밀리초", averageMilliSec>=0 ? "+" : string.Empty, averageMilliSec));
 			builder.AppendLine(string.Format("현재 : {0}{1}밀리초", milliSec >= 0 ? "+" : string.Empty, milliSec));
 
 			offsetMilliText.text = builder.ToString();
