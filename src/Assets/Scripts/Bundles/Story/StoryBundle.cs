@@ -26,7 +26,7 @@ public class StoryBundle : SaveBundle<StorySaveData>
     }
     #endregion
     #region short-cut methods
-    public int stageIndex { get { return (int)((float)value.storyLevel / 3f); } }
+    public int stageIndex { get { return value.storyLevel / 3; } }
     public int waveIndex { get { return value.storyLevel % 3; } }
 
     public Stage GetCurrentStage()
@@ -215,7 +215,7 @@ public class StoryBundle : SaveBundle<StorySaveData>
                 STORY_CATEGORY.GOSEGU,
                 STORY_CATEGORY.VIICHAN
             };
-            Tool.Shuffle<STORY_CATEGORY>(bases, UnityEngine.Random.Range(400,900));
+            Tool.Shuffle(bases, UnityEngine.Random.Range(400,900));
             // 2. [카테고리 TYPE] 1 ~ 4번째 까지 4개의 카테고리를 스테이지에 배치
             STORY_CATEGORY[] selected = new STORY_CATEGORY[4];
             for(int i=0;i<4;i++)
@@ -232,14 +232,12 @@ public class StoryBundle : SaveBundle<StorySaveData>
                 int minsuIndex = 0;
                 foreach(var member in selected)
                 {
-                    PlayMusicBundle[] candidates = System.Linq.Enumerable.ToArray<PlayMusicBundle>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                        return (b.info.storyCategory == member && b.IsContains(MODE.Minsu));
-                    } ));
-                    Tool.Shuffle<PlayMusicBundle>(candidates, 50);
+                    PlayMusicBundle[] candidates = BundlePackage.allBundles.Where(b => b.info.storyCategory == member && b.IsContains(MODE.Minsu)).ToArray();
+                    Tool.Shuffle(candidates, 50);
                     MinsuBundle minsu = new MinsuBundle(member, candidates[UnityEngine.Random.Range(0, candidates.Length)]);
                     minsuList[minsuIndex++] = minsu;
                 }
-                System.Array.Sort<MinsuBundle>(minsuList, (a, b) =>
+                Array.Sort(minsuList, (a, b) =>
                 {
                     if (a.bundle.sheet.level < b.bundle.sheet.level) return -1;
                     else if (a.bundle.sheet.level > b.bundle.sheet.level) return 1;
@@ -248,10 +246,8 @@ public class StoryBundle : SaveBundle<StorySaveData>
 
                 foreach (var minsu in minsuList)
                 {
-                    PlayMusicBundle[] list2 = System.Linq.Enumerable.ToArray<PlayMusicBundle>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                        return (b.info.storyCategory == minsu.id && b.rootFileName != minsu.bundle.rootFileName);
-                    } ));
-                    Tool.Shuffle<PlayMusicBundle>(list2, 100);
+                    PlayMusicBundle[] list2 = BundlePackage.allBundles.Where(b => b.info.storyCategory == minsu.id && b.rootFileName != minsu.bundle.rootFileName).ToArray();
+                    Tool.Shuffle(list2, 100);
                     PlayMusicBundle[] bundles2 = new PlayMusicBundle[3];
                     for (int j = 0; j < 2; j++)
                     {
@@ -262,31 +258,21 @@ public class StoryBundle : SaveBundle<StorySaveData>
                     {
                         bundles2[j].ChangeMode(list[listIndex++]);
                     }
-                    bundles2 = System.Linq.Enumerable.ToArray<PlayMusicBundle>(System.Linq.Enumerable.OrderBy<PlayMusicBundle, int>(bundles2, delegate (PlayMusicBundle b) {
-                        return b.sheet.level;
-                    } ));
-                    this.value.stages[stageIndex++] = new Stage(minsu.id, System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<PlayMusicBundle, string>(bundles2, delegate (PlayMusicBundle b) {
-                        return b.rootFileName;
-                    })));
+                    bundles2 = bundles2.OrderBy(b => b.sheet.level).ToArray();
+                    this.value.stages[stageIndex++] = new Stage(minsu.id, bundles2.Select(b => b.rootFileName).ToArray());
                 }
                 // 보스 세팅
                 this.value.stages[4] = new Stage(STORY_CATEGORY.ISEDOL, new string[] { "Uma legend" });
-                string[] maestros = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<PlayMusicBundle, string>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                    return (b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu));
-                } ), delegate (PlayMusicBundle b) {
-                    return b.rootFileName;
-                } ));
-                Tool.Shuffle<string>(maestros, 100);
+                string[] maestros = BundlePackage.allBundles.Where(b => b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu)).Select(b => b.rootFileName).ToArray();
+                Tool.Shuffle(maestros, 100);
                 this.value.stages[5] = new Stage(STORY_CATEGORY.WAKGOOD, new string[] { maestros[0] });
             }
             else
             {
                 foreach(var member in selected)
                 {
-                    PlayMusicBundle[] list2 = System.Linq.Enumerable.ToArray<PlayMusicBundle>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                        return (b.info.storyCategory == member);
-                    } ));
-                    Tool.Shuffle<PlayMusicBundle>(list2, 100);
+                    PlayMusicBundle[] list2 = BundlePackage.allBundles.Where(b => b.info.storyCategory == member).ToArray();
+                    Tool.Shuffle(list2, 100);
                     PlayMusicBundle[] bundles = new PlayMusicBundle[3];
                     for(int i=0;i<3;i++)
                     {
@@ -296,12 +282,8 @@ public class StoryBundle : SaveBundle<StorySaveData>
                     {
                         bundles[i].ChangeMode(list[listIndex++]);
                     }
-                    bundles = System.Linq.Enumerable.ToArray<PlayMusicBundle>(System.Linq.Enumerable.OrderBy<PlayMusicBundle, int>(bundles, delegate (PlayMusicBundle b) {
-                        return b.sheet.level;
-                    } ));
-                    this.value.stages[stageIndex++] = new Stage(member, System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<PlayMusicBundle, string>(bundles, delegate (PlayMusicBundle b) {
-                        return b.rootFileName;
-                    })));
+                    bundles = bundles.OrderBy(b => b.sheet.level).ToArray();
+                    this.value.stages[stageIndex++] = new Stage(member, bundles.Select(b => b.rootFileName).ToArray());
                 }
                 // 1 ~ 4 번째 스테이지 까지 평균 레벨에 따라 Stage 재배치 (Sorting)
                 Stage[] stages = new Stage[4];
@@ -309,13 +291,7 @@ public class StoryBundle : SaveBundle<StorySaveData>
                 {
                     stages[i] = this.value.stages[i];
                 }
-                stages = System.Linq.Enumerable.ToArray<Stage>(System.Linq.Enumerable.OrderBy<Stage, double>(stages, delegate (Stage stage) {
-                    return System.Linq.Enumerable.Average(System.Linq.Enumerable.Select<string, int>(stage.readyList, delegate (string rootName) {
-                        return System.Linq.Enumerable.First<PlayMusicBundle>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                            return b.rootFileName == rootName;
-                        } )).sheet.level;
-                    } ));
-                } ));
+                stages = stages.OrderBy(stage => stage.readyList.Average(rootName => BundlePackage.allBundles.Where(b => b.rootFileName == rootName).First().sheet.level)).ToArray();
                 // 정렬된 Stage 1 ~ 4 반영
                 for (int i = 0; i < 4; i++)
                 {
@@ -323,21 +299,13 @@ public class StoryBundle : SaveBundle<StorySaveData>
                 }
 
                 // 5 번째 스테이지는 보스 캐릭터로 지정
-                string[] bosses = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<PlayMusicBundle, string>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                    return (b.info.storyCategory == STORY_CATEGORY.ISEDOL);
-                } ), delegate (PlayMusicBundle b) {
-                    return b.rootFileName;
-                } ));
-                Tool.Shuffle<string>(bosses, 100);
+                string[] bosses = BundlePackage.allBundles.Where(b => b.info.storyCategory == STORY_CATEGORY.ISEDOL).Select(b => b.rootFileName).ToArray();
+                Tool.Shuffle(bosses, 100);
                 this.value.stages[4] = new Stage(STORY_CATEGORY.ISEDOL, new string[] { bosses[0] });
 
                 // 6 번째 스테이지는 민수 모드가 있는 곡 중에서 선택
-                string[] maestros = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<PlayMusicBundle, string>(System.Linq.Enumerable.Where<PlayMusicBundle>(BundlePackage.allBundles, delegate (PlayMusicBundle b) {
-                    return (b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu));
-                } ), delegate (PlayMusicBundle b) {
-                    return b.rootFileName;
-                } ));
-                Tool.Shuffle<string>(maestros, 100);
+                string[] maestros = BundlePackage.allBundles.Where(b => b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu)).Select(b => b.rootFileName).ToArray();
+                Tool.Shuffle(maestros, 100);
                 this.value.stages[5] = new Stage(STORY_CATEGORY.WAKGOOD, new string[] { maestros[0] });
             }
         }
