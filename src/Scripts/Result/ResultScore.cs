@@ -41,7 +41,7 @@ public class ResultScore : MonoBehaviour
                 increaseText.text = (isReverse ? colorGreen : colorRed) + "▼ " + str;
                 break;
             case NUMSIGN.Equal:
-                increaseText.text = "<color=#C3C3C3>- " + str;
+                increaseText.text = colorGray + "- " + str;
                 break;
         }
     }

@@ -139,7 +139,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)hitType < 2 && !isLeft) //Max 0~2
+                if ((int)hitType < (int)SE_HIT.HIHAT && !isLeft) //Max 0~2
                 {
                     hitType++;
 
@@ -158,7 +158,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)skinType < 7 && !isLeft) //Max 0~7
+                if ((int)skinType < (int)SKIN_MEMBER.WAKGOOD && !isLeft) //Max 0~7
                 {
                     skinType++;
 
@@ -239,7 +239,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)gameMode < 2 && !isLeft) //Max 0~2
+                if ((int)gameMode < (int)GAMEMODE.Count - 1 && !isLeft) //Max 0~2
                 {
                     gameMode++;
 
@@ -258,7 +258,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)pattern < 2 && !isLeft) //Max 0~2
+                if ((int)pattern < (int)PATTERN.Count - 1 && !isLeft) //Max 0~2
                 {
                     pattern++;
 
@@ -296,7 +296,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)hitType < 2 && !isLeft) //Max 0~2
+                if ((int)hitType < (int)SE_HIT.HIHAT && !isLeft) //Max 0~2
                 {
                     hitType++;
 
@@ -315,7 +315,7 @@ public class Closet : IBundle
 
                     return true;
                 }
-                if ((int)skinType < 7 && !isLeft) //Max 0~7
+                if ((int)skinType < (int)SKIN_MEMBER.WAKGOOD && !isLeft) //Max 0~7
                 {
                     skinType++;
 

@@ -294,7 +294,7 @@ public class Judgement : Singleton<Judgement>
             comboCount += notes[i].comboCount;
         }
 
-        record = new Judgement.Record(cutJudge, notes.Count, comboCount);
+        record = new Record(cutJudge, notes.Count, comboCount);
 
         double maxTime = music.maxTime * 1000;
         double lastMilliSec = -2000;

@@ -274,7 +274,7 @@ public class TimmingGuide : Generator
 
 	public void OnHitMilliText(Judgement.JUDGE judge, double perfectMilliSec, double noteTime)
 	{
-		if (-1 < (int)judge && (int)judge < 4)
+		if (Judgement.JUDGE.None < judge && judge < Judgement.JUDGE.Miss)
 		{
 			var milliSec = Mathf.RoundToInt((float)(music.currentMilliSec - noteTime));
 			var absMilliSec = Mathf.Abs(milliSec);
