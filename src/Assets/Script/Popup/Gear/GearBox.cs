@@ -13,7 +13,7 @@ public class GearBox : MonoBehaviour
     protected void Awake()
     {
         OnSetupBGA();
-        OnSetupPoisition();
+        OnSetupPosition();
     }
 
     protected virtual void OnSetupBGA()
@@ -38,7 +38,7 @@ public class GearBox : MonoBehaviour
         }
     }
 
-    private void OnSetupPoisition()
+    private void OnSetupPosition()
     {
         bool isMove = Setting.Instance.GearPosition == 0;
         foreach (var content in gearContents)

@@ -1,8 +1,3 @@
-using UnityEngine;
-
 public class UserRecordBundle : SaveBundle<UserRecord>
 {
-    public UserRecordBundle()
-    {
-    }
 }
